@@ -1,0 +1,25 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
+using System.Windows.Input;
+using System.Windows.Media.Animation;
+
+using MimeTec.Libraries.CEXEngine.Logging;
+using MimeTec.Libraries.CEXEngine.Utility;
+
+using MimeTec.Applications.CEX.Controls;
+using MimeTec.Applications.CEX.Imaging;
+
+namespace MimeTec.Applications.CEX.View
+{
+    public partial class Advanced : UserControl
+    {
+        public Advanced()
+        {
+            this.InitializeComponent();
+            // Deferred to Loaded so the controls are in the visual tree when focus moves to the
+            // next tab stop.
+            this.Loaded += (sender, e) => { this.MoveFocus(new TraversalRequest(FocusNavigationDirection.Next)); };
+        }
+    }
+}
