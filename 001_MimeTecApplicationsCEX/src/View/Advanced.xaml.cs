@@ -4,11 +4,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media.Animation;
 
-using MimeTec.Libraries.CEXEngine.Logging;
-using MimeTec.Libraries.CEXEngine.Utility;
-
 using MimeTec.Applications.CEX.Controls;
-using MimeTec.Applications.CEX.Imaging;
 
 namespace MimeTec.Applications.CEX.View
 {

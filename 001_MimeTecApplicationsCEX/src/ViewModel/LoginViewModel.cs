@@ -74,6 +74,10 @@ namespace MimeTec.Applications.CEX.ViewModel
         /// <summary>The method that executes the Login command</summary>
         public void Login()
         {
+            if (SecurityManager.PasswordValid(LoginPassword))
+                MainViewModel.ChangeViewRequest("HomePage");
+            else
+                Logger.Message(Managers.LanguageManager.GetMessage(Managers.Messages.LoginFailed));
         }
 
         /// <summary>The predicate that defines if the Login command can execute</summary>
