@@ -109,8 +109,7 @@ namespace MimeTec.Applications.CEX.ViewModel
                     // The bar width is 36% of the score, so a strength of 50 gives a width of 18
                     // and 100 gives 36.
                     PasswordIndicatorWidth = (int)(_passwordStrength * 0.36);
-                    // A score from 80 through 89 matches no branch, so the text keeps whatever
-                    // label was set before.
+                    // Bands: below 20 poor, 20–39 low, 40–59 med, 60–79 good, 80 and up best.
                     if (_passwordStrength < 20)
                     {
                         this.PasswordStrengthText = "poor";
@@ -127,7 +126,7 @@ namespace MimeTec.Applications.CEX.ViewModel
                     {
                         this.PasswordStrengthText = "good";
                     }
-                    else if (_passwordStrength >= 90)
+                    else if (_passwordStrength >= 80)
                     {
                         this.PasswordStrengthText = "best";
                     }
