@@ -117,7 +117,6 @@ namespace CEX.Tests
             string received = null;
             Action<string> handler = text => received = text;
             Logger.Notification += handler;
-            File.Delete(Logger.LogPath);
 
             try
             {
