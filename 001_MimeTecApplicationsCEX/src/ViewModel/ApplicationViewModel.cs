@@ -28,7 +28,8 @@ namespace MimeTec.Applications.CEX.ViewModel
                 new WizardViewModel(),
                 new LoginViewModel(),
                 new HomePageViewModel(),
-                new AdvancedViewModel()
+                new AdvancedViewModel(),
+                new HelpViewModel()
             };
             Logger.Notification += text => NotificationText = text;
 
