@@ -92,29 +92,27 @@ namespace MimeTec.Controls.MultiBrowse
         public void ExpandItem(object Item)
         {
             TreeViewItem stored = Item as TreeViewItem;
-            string path = (stored != null) ? stored.Tag as string : Item as string;
+            string path = (stored != null) ? stored.Tag as string : null;
 
             if (String.IsNullOrEmpty(path))
                 return;
 
             ItemsControl parent = this;
-            TreeViewItem found = null;
+            TreeViewItem found;
 
-            // walk down one level at a time, each level is filled as it is expanded
-            do
+            // walk down one level at a time, each folder is read as it is expanded
+            while ((found = parent.Items.OfType<TreeViewItem>().FirstOrDefault(i => IsOnPath((string)i.Tag, path))) != null)
             {
-                found = parent.Items.OfType<TreeViewItem>().FirstOrDefault(i => IsOnPath(i.Tag as string, path));
-
-                if (found == null)
+                if (IsSamePath((string)found.Tag, path))
+                {
+                    found.IsSelected = true;
+                    found.BringIntoView();
                     return;
+                }
 
                 found.IsExpanded = true;
                 parent = found;
             }
-            while (!String.Equals((found.Tag as string).TrimEnd('\\', '/'), path.TrimEnd('\\', '/'), StringComparison.OrdinalIgnoreCase));
-
-            found.IsSelected = true;
-            found.BringIntoView();
         }
         #endregion
 
@@ -159,17 +157,18 @@ namespace MimeTec.Controls.MultiBrowse
             return item;
         }
 
+        private static bool IsSamePath(string ItemPath, string Path)
+        {
+            return ItemPath.TrimEnd(System.IO.Path.DirectorySeparatorChar).Equals(Path.TrimEnd(System.IO.Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// Gets whether an item is the path itself or one of the folders above it
+        /// </summary>
         private static bool IsOnPath(string ItemPath, string Path)
         {
-            if (String.IsNullOrEmpty(ItemPath))
-                return false;
-
-            string folder = ItemPath.TrimEnd('\\', '/');
-
-            // the item is the path itself, or one of the folders above it
-            return Path.TrimEnd('\\', '/').Equals(folder, StringComparison.OrdinalIgnoreCase) ||
-                Path.StartsWith(folder + System.IO.Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase) ||
-                Path.StartsWith(folder + System.IO.Path.AltDirectorySeparatorChar, StringComparison.OrdinalIgnoreCase);
+            return IsSamePath(ItemPath, Path) ||
+                Path.StartsWith(ItemPath.TrimEnd(System.IO.Path.DirectorySeparatorChar) + System.IO.Path.DirectorySeparatorChar, StringComparison.OrdinalIgnoreCase);
         }
 
         private void LoadDrives()
