@@ -29,6 +29,23 @@ namespace CEX.Tests
         }
     }
 
+    public class StorageManagerDefaultTests
+    {
+        [Fact]
+        public void WithNothingStoredTheSecuritySettingsAreTheLowPreset()
+        {
+            Directory.CreateDirectory(StorageManager.DataFolder);
+            File.WriteAllText(StorageManager.SettingsPath, string.Empty);
+            StorageManager.Load();
+
+            Assert.Equal(3, StorageManager.FailedLoginMaximum);
+            Assert.False(StorageManager.EnableLogin || StorageManager.LoginEscape || StorageManager.EnableProbeDetection);
+            Assert.False(StorageManager.EraseOnKeyPress || StorageManager.EraseOnCommand || StorageManager.EraseOnFailedLogin);
+            Assert.False(StorageManager.EraseKeys || StorageManager.EraseSettings || StorageManager.EraseLogs);
+            Assert.False(StorageManager.EncryptProfiles || StorageManager.EncryptSettings || StorageManager.EncryptLogs);
+        }
+    }
+
     public class SecurityManagerTests
     {
         [Fact]
