@@ -135,6 +135,10 @@ namespace CEX.Tests
             Action<string> handler = text => received = text;
             Logger.Notification += handler;
 
+            // start with no log, whatever an earlier test wrote
+            if (File.Exists(Logger.LogPath))
+                File.Delete(Logger.LogPath);
+
             try
             {
                 Logger.LogDetail = false;

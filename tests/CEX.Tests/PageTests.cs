@@ -137,9 +137,7 @@ namespace CEX.Tests
             }
             finally
             {
-                // the logger test starts with no log
                 Logger.LogDetail = false;
-                File.Delete(Logger.LogPath);
             }
 
             help.HomeCommand.Execute(null);
