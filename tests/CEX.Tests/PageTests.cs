@@ -99,13 +99,14 @@ namespace CEX.Tests
             advanced.LoginRetryMaximum = retries;
             Assert.Contains("LoginRetryMaximum=" + retries, File.ReadAllLines(StorageManager.SettingsPath));
 
+            advanced.SecurePassword = "N3w!Password";
+            advanced.PasswordStrength = SecurityManager.PasswordStrength("N3w!Password");
             advanced.SecureLogin = "Old1!pas";
             Assert.Equal(Visibility.Hidden, advanced.PasswordCheckVisible);
+            Assert.False(advanced.SavePasswordCommand.CanExecute(null));
             advanced.SecureLogin = "Old1!pass";
             Assert.Equal(Visibility.Visible, advanced.PasswordCheckVisible);
 
-            advanced.SecurePassword = "N3w!Password";
-            advanced.PasswordStrength = SecurityManager.PasswordStrength("N3w!Password");
             advanced.SavePasswordCommand.Execute(null);
             Assert.True(SecurityManager.PasswordValid("N3w!Password"));
             Assert.False(SecurityManager.PasswordValid("Old1!pass"));

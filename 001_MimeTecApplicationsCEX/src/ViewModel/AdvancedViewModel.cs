@@ -372,11 +372,11 @@ namespace MimeTec.Applications.CEX.ViewModel
 
         #region SavePasswordCanFire
         /// <summary>
-        /// Saving needs a strength of at least 20 ("low" or better) and a real entry rather than
-        /// the placeholder. The strength itself is not cleared after a save; the opacity gate is
-        /// what blocks a second save.
+        /// Saving needs a strength of at least 20 ("low" or better), a real entry rather than
+        /// the placeholder and the right current password. The strength itself is not cleared
+        /// after a save; the opacity gate is what blocks a second save.
         /// </summary>
-        private bool SavePasswordCanFire() { return (PasswordStrength >= 20 && PasswordPanelOpacity > 0); }
+        private bool SavePasswordCanFire() { return (PasswordStrength >= 20 && PasswordPanelOpacity > 0 && SecurityManager.PasswordValid(SecureLogin)); }
         #endregion
 
         #endregion
