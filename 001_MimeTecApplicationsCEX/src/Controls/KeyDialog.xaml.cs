@@ -43,6 +43,13 @@ namespace MimeTec.Applications.CEX.Controls
 
 			_selectButton = (Button)this.FindElement("SelectButton");
 			_cancelButton = (Button)this.FindElement("CancelButton");
+
+			// ItemData and CanFocus set before the controls were found are applied now, the list
+			// first, because CanFocus reads whether it has items.
+			if (ItemData != null)
+				OnItemDataChanged(this, new DependencyPropertyChangedEventArgs(ItemDataProperty, null, ItemData));
+			if (CanFocus)
+				OnCanFocusChanged(this, new DependencyPropertyChangedEventArgs(CanFocusProperty, false, true));
 		}
 		#endregion
 
@@ -100,10 +107,13 @@ namespace MimeTec.Applications.CEX.Controls
 		/// </summary>
 		private static void OnCanFocusChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			// Uses the fields set in OnApplyTemplate, so this callback expects the template to
-			// have been applied before CanFocus changes.
+			// Uses the fields set in OnApplyTemplate; until then the value is only stored, and
+			// OnApplyTemplate applies it.
 			KeyDialog  panel = d as KeyDialog;
 			bool val = (bool)e.NewValue;
+
+			if (panel._detailsList == null)
+				return;
 
 			panel._cancelButton.IsTabStop = val;
 			
@@ -115,12 +125,14 @@ namespace MimeTec.Applications.CEX.Controls
 				panel._selectButton.IsTabStop = val;
 				panel._detailsList.IsTabStop = val;
 				panel._selectButton.IsDefault = true;
+				panel._cancelButton.IsDefault = false;
 			}
 			else
 			{
 				panel._selectButton.IsTabStop = false;
 				panel._detailsList.IsTabStop = false;
 				panel._cancelButton.IsDefault = true;
+				panel._selectButton.IsDefault = false;
 			}
 
 			if (val)
@@ -148,7 +160,7 @@ namespace MimeTec.Applications.CEX.Controls
 			KeyDialog panel = d as KeyDialog;
 
 			// ItemData may be set before OnApplyTemplate finds the controls; in that case the
-			// value is stored but not pushed to the list.
+			// value is stored, and OnApplyTemplate pushes it to the list.
 			if (panel._detailsList != null && panel._cancelButton != null)
 			{
 				ObservableCollection<KeyData> data = e.NewValue as ObservableCollection<KeyData>;
