@@ -91,6 +91,11 @@ namespace MimeTec.Applications.CEX.Controls
             MultiDialog mDialog = d as MultiDialog;
             bool canFocus = (bool)e.NewValue;
 
+            // Before OnApplyTemplate has found the parts the value is only stored, and
+            // OnApplyTemplate applies it.
+            if (mDialog._selectButton == null)
+                return;
+
             mDialog._browserTree.IsTabStop = canFocus;
             mDialog._cancelButton.IsTabStop = canFocus;
             mDialog._selectButton.IsTabStop = canFocus;
@@ -152,6 +157,8 @@ namespace MimeTec.Applications.CEX.Controls
             string value = (string)e.NewValue;
             bool isValid = false;
 
+            // A message left by an earlier path is cleared; the checks below show it again.
+            mDialog._pathText.Text = String.Empty;
             if (mDialog.Browser == Browsers.FileSelect)
             {
                 // validate file
@@ -548,9 +555,11 @@ namespace MimeTec.Applications.CEX.Controls
             if (_selectButton != null)
                 _selectButton.Click += new RoutedEventHandler(OnButtonClick);
 
-            // Runs after the parts are found, because the Browser callback skipped LoadDefaults
-            // while the buttons were still null.
+            // Runs after the parts are found, because the Browser and CanFocus callbacks skipped
+            // their work while the buttons were still null.
             LoadDefaults();
+            if (CanFocus)
+                OnCanFocusChanged(this, new DependencyPropertyChangedEventArgs(CanFocusProperty, false, true));
         }
         #endregion
     }
