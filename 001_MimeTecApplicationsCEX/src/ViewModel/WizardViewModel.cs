@@ -192,9 +192,8 @@ namespace MimeTec.Applications.CEX.ViewModel
         }
 
         /// <summary>
-        /// Each preset writes its settings straight into StorageManager. Medium and Low leave
-        /// EnableProbeDetection unset, so a value set by High stays in place after a switch to a
-        /// lower level.
+        /// Each preset writes its settings straight into StorageManager. Only High turns
+        /// EnableProbeDetection on; Medium and Low turn it off again.
         /// </summary>
         private void SetSecurityLevel(SecurityLevels Level)
         {
@@ -219,6 +218,7 @@ namespace MimeTec.Applications.CEX.ViewModel
                     break;
 
                 case SecurityLevels.Medium:
+                    StorageManager.EnableProbeDetection = false;
                     StorageManager.EraseOnKeyPress = false;
                     StorageManager.EraseOnCommand = false;
                     StorageManager.EraseOnFailedLogin = false;
@@ -234,6 +234,7 @@ namespace MimeTec.Applications.CEX.ViewModel
                     break;
 
                 case SecurityLevels.Low:
+                    StorageManager.EnableProbeDetection = false;
                     StorageManager.EraseOnKeyPress = false;
                     StorageManager.EraseOnCommand = false;
                     StorageManager.EraseOnFailedLogin = false;
