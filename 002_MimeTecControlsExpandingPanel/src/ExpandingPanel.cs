@@ -71,6 +71,7 @@ namespace MimeTec.Controls.ExpandingPanel
 
         private Polygon _ArrowShape;
         private ContentPresenter _Content;
+        private bool _SkippedWhileHidden;
         private bool HasInitialized { get; set; }
 
         #endregion
@@ -96,9 +97,9 @@ namespace MimeTec.Controls.ExpandingPanel
             if (!(_Content is null))
                 _Content.GotFocus += OnContentGotFocus;
 
-            // Brings the panel to its current state once the template parts exist. IsChecked must
-            // hold a value here, because Nullable.Value throws on null.
-            AnimatePanel(IsChecked.Value);
+            // Brings the panel to its current state once the template parts exist. The
+            // indeterminate (null) state shows closed.
+            AnimatePanel(IsChecked == true);
 
         }
 
@@ -123,10 +124,19 @@ namespace MimeTec.Controls.ExpandingPanel
             AnimatePanel(false);
         }
 
+        protected override void OnPropertyChanged(DependencyPropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            // Repeats a call that AnimatePanel skipped while the panel was hidden.
+            if (e.Property == VisibilityProperty && _SkippedWhileHidden)
+                AnimatePanel(IsChecked == true);
+        }
+
         private void AnimatePanel(bool State)
         {
-            // Skipped while hidden or before the template is applied. OnApplyTemplate repeats the
-            // call later.
+            // Skipped while hidden or before the template is applied. OnPropertyChanged or
+            // OnApplyTemplate repeats the call later.
+            _SkippedWhileHidden = Visibility != Visibility.Visible;
             if (Visibility != Visibility.Visible || _ArrowShape is null) return;
             if (State)
             {
