@@ -373,10 +373,11 @@ namespace MimeTec.Applications.CEX.ViewModel
         #region SavePasswordCanFire
         /// <summary>
         /// Saving needs a strength of at least 20 ("low" or better), a real entry rather than
-        /// the placeholder and the right current password. The strength itself is not cleared
-        /// after a save; the opacity gate is what blocks a second save.
+        /// the placeholder and the check mark that SecureLogin shows for the right current
+        /// password. The strength itself is not cleared after a save; the opacity gate is what
+        /// blocks a second save.
         /// </summary>
-        private bool SavePasswordCanFire() { return (PasswordStrength >= 20 && PasswordPanelOpacity > 0 && SecurityManager.PasswordValid(SecureLogin)); }
+        private bool SavePasswordCanFire() { return (PasswordStrength >= 20 && PasswordPanelOpacity > 0 && PasswordCheckVisible == Visibility.Visible); }
         #endregion
 
         #endregion
