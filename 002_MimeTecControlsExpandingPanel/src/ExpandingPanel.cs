@@ -137,7 +137,7 @@ namespace MimeTec.Controls.ExpandingPanel
             // Skipped while hidden or before the template is applied. OnPropertyChanged or
             // OnApplyTemplate repeats the call later.
             _SkippedWhileHidden = Visibility != Visibility.Visible;
-            if (Visibility != Visibility.Visible || _ArrowShape is null) return;
+            if (_SkippedWhileHidden || _ArrowShape is null) return;
             if (State)
             {
                 _ArrowShape.BeginAnimation(RotateTransform.AngleProperty, null);
