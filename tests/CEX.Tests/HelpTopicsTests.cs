@@ -10,7 +10,7 @@ namespace CEX.Tests
         [Fact]
         public void EveryTopicOfTheHelpTreeButTheLogHasAHeaderAndAShippedText()
         {
-            string source = Path.Combine(Path.GetDirectoryName(typeof(HelpTopicsTests).Assembly.Location), "..", "..", "..", "..", "..", "001_MimeTecApplicationsCEX", "src");
+            string source = Path.Combine(Path.GetDirectoryName(typeof(HelpTopicsTests).Assembly.Location), "..", "..", "..", "..", "..", "MimeTecApplicationsCEX", "src");
             XNamespace x = "http://schemas.microsoft.com/winfx/2006/xaml";
             var items = XDocument.Load(Path.Combine(source, "View", "Help.xaml")).Descendants().Where(e => e.Name.LocalName == "TreeViewItem").ToList();
             var topics = File.ReadAllLines(Path.Combine(source, "Help", "Topics.txt")).Where(l => l.StartsWith("[")).Select(l => l.Trim('[', ']')).ToList();
