@@ -111,11 +111,11 @@ namespace MimeTec.Applications.CEX.ViewModel
                 if (value > -1 && _languageIndex != value)
                 {
                     _languageIndex = value;
-                    Languages lnguage = LanguageManager.GetLanguageKey(value);
+                    Languages language = LanguageManager.GetLanguageKey(value);
                     // Choosing a language by hand switches auto-select off.
                     if (LanguageAutoSelect)
                         LanguageAutoSelect = false;
-                    LanguageManager.SetLanguage(lnguage);
+                    LanguageManager.SetLanguage(language);
                     // Runs after SetLanguage, so the main view model is reset with the new
                     // language already in place.
                     MainViewModel.Reset();
@@ -142,8 +142,8 @@ namespace MimeTec.Applications.CEX.ViewModel
                     {
                         if (LanguageIndex > -1)
                         {
-                            Languages lnguage = LanguageManager.GetLanguageKey(LanguageIndex);
-                            LanguageManager.SetLanguage(lnguage);
+                            Languages language = LanguageManager.GetLanguageKey(LanguageIndex);
+                            LanguageManager.SetLanguage(language);
                         }
                     }
                     // This is written only after the LanguageIndex update. If it were written

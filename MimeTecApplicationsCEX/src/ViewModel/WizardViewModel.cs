@@ -314,7 +314,7 @@ namespace MimeTec.Applications.CEX.ViewModel
 
         private bool CanGoForward
         {
-            get { return FowardCanFire(); }
+            get { return ForwardCanFire(); }
         }
 
         /// <summary>The method that executes the Forward command</summary>
@@ -333,7 +333,7 @@ namespace MimeTec.Applications.CEX.ViewModel
         }
 
         /// <summary>The predicate that defines if the Forward command can execute</summary>
-        private bool FowardCanFire()
+        private bool ForwardCanFire()
         {
             // Features is the last page, so forward stops once it is shown.
             return !AnimateFeatures;
