@@ -206,7 +206,7 @@ namespace MimeTec.Applications.CEX.Controls
             set { SetValue(HeaderProperty, value); }
         }
         /// <remarks>HeaderProperty DependencyProperty definition</remarks>
-        public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register("Header", typeof(string), typeof(MultiDialog), new PropertyMetadata("Select a Folder.."));
+        public static readonly DependencyProperty HeaderProperty = DependencyProperty.Register("Header", typeof(string), typeof(MultiDialog), new PropertyMetadata(DEFAULT_FOLDER));
         #endregion
 
         #region IsCancelled Property
@@ -400,18 +400,17 @@ namespace MimeTec.Applications.CEX.Controls
             }
         }
         /// <summary>
-        /// Despite the parameter name, this expects a file path. It needs a non-empty extension and
-        /// an existing file.
+        /// Needs a non-empty extension and an existing file.
         /// </summary>
-        private bool ValidFile(string FolderPath)
+        private bool ValidFile(string FilePath)
         {
-            if (String.IsNullOrEmpty(FolderPath))
+            if (String.IsNullOrEmpty(FilePath))
                 return false;
 
-            if (String.IsNullOrEmpty(Path.GetExtension(FolderPath)))
+            if (String.IsNullOrEmpty(Path.GetExtension(FilePath)))
                 return false;
 
-            if (!File.Exists(FolderPath))
+            if (!File.Exists(FilePath))
                 return false;
 
             return true;
@@ -425,10 +424,10 @@ namespace MimeTec.Applications.CEX.Controls
             {
                 if (!String.IsNullOrEmpty(Path.GetExtension(FolderPath)))
                 {
-                    string ext = Path.GetDirectoryName(FolderPath); // extension will fail if the folder name has a dot in it
+                    string parentPath = Path.GetDirectoryName(FolderPath); // extension will fail if the folder name has a dot in it
 
-                    if (Directory.Exists(ext))
-                        FolderPath = Path.GetDirectoryName(FolderPath);
+                    if (Directory.Exists(parentPath))
+                        FolderPath = parentPath;
                 }
 
                 return IsDirectoryReadable(FolderPath);
