@@ -109,30 +109,30 @@ namespace MimeTec.Applications.CEX.Controls
 		{
 			// Uses the fields set in OnApplyTemplate; until then the value is only stored, and
 			// OnApplyTemplate applies it.
-			KeyDialog  panel = d as KeyDialog;
+			KeyDialog dialog = d as KeyDialog;
 			bool val = (bool)e.NewValue;
 
-			if (panel._detailsList == null)
+			if (dialog._detailsList == null)
 				return;
 
-			panel._cancelButton.IsTabStop = val;
+			dialog._cancelButton.IsTabStop = val;
 			
 			// With no keys listed, only Cancel stays reachable by Tab and becomes the default
 			// button; otherwise Select and the list join the tab order and Select becomes the
 			// default.
-			if (panel._detailsList.HasItems)
+			if (dialog._detailsList.HasItems)
 			{
-				panel._selectButton.IsTabStop = val;
-				panel._detailsList.IsTabStop = val;
-				panel._selectButton.IsDefault = true;
-				panel._cancelButton.IsDefault = false;
+				dialog._selectButton.IsTabStop = val;
+				dialog._detailsList.IsTabStop = val;
+				dialog._selectButton.IsDefault = true;
+				dialog._cancelButton.IsDefault = false;
 			}
 			else
 			{
-				panel._selectButton.IsTabStop = false;
-				panel._detailsList.IsTabStop = false;
-				panel._cancelButton.IsDefault = true;
-				panel._selectButton.IsDefault = false;
+				dialog._selectButton.IsTabStop = false;
+				dialog._detailsList.IsTabStop = false;
+				dialog._cancelButton.IsDefault = true;
+				dialog._selectButton.IsDefault = false;
 			}
 
 			if (val)
@@ -141,10 +141,10 @@ namespace MimeTec.Applications.CEX.Controls
 				// later.
 				_focusedElement = Keyboard.FocusedElement;
 
-				if (panel._detailsList.IsTabStop)
-					FocusManager.SetFocusedElement(panel, panel._detailsList);
+				if (dialog._detailsList.IsTabStop)
+					FocusManager.SetFocusedElement(dialog, dialog._detailsList);
 				else
-					FocusManager.SetFocusedElement(panel, panel._cancelButton);
+					FocusManager.SetFocusedElement(dialog, dialog._cancelButton);
 			}
 			else if (_focusedElement != null)
 			{
@@ -157,27 +157,27 @@ namespace MimeTec.Applications.CEX.Controls
 		/// </summary>
 		private static void OnItemDataChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			KeyDialog panel = d as KeyDialog;
+			KeyDialog dialog = d as KeyDialog;
 
 			// ItemData may be set before OnApplyTemplate finds the controls; in that case the
 			// value is stored, and OnApplyTemplate pushes it to the list.
-			if (panel._detailsList != null && panel._cancelButton != null)
+			if (dialog._detailsList != null && dialog._cancelButton != null)
 			{
 				ObservableCollection<KeyData> data = e.NewValue as ObservableCollection<KeyData>;
 
 				if (data != null)
 				{
-					panel._detailsList.ItemsSource = data;
-					panel._detailsList.DataContext = data;
+					dialog._detailsList.ItemsSource = data;
+					dialog._detailsList.DataContext = data;
 					// Select is enabled only when there are keys and the list view has a current
 					// item; an empty collection leaves it disabled.
-					panel._selectButton.IsEnabled = data.Count > 0 && panel._detailsList.Items.CurrentItem != null;
+					dialog._selectButton.IsEnabled = data.Count > 0 && dialog._detailsList.Items.CurrentItem != null;
 				}
 				else
 				{
-					panel._detailsList.ItemsSource = null;
-					panel._detailsList.DataContext = null;
-					panel._selectButton.IsEnabled = false;
+					dialog._detailsList.ItemsSource = null;
+					dialog._detailsList.DataContext = null;
+					dialog._selectButton.IsEnabled = false;
 				}
 			}
 		}
@@ -232,9 +232,7 @@ namespace MimeTec.Applications.CEX.Controls
 				// fields.
 				if (this.Template != null)
 				{
-					object resource = this.FindName(name);
-
-					return resource;
+					return this.FindName(name);
 				}
 			}
 			catch
@@ -250,9 +248,7 @@ namespace MimeTec.Applications.CEX.Controls
 			{
 				if (this.Template != null)
 				{
-					object resource = this.TryFindResource(Name);
-
-					return resource;
+					return this.TryFindResource(Name);
 				}
 			}
 			catch

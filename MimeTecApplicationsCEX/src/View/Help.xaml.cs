@@ -60,7 +60,7 @@ namespace MimeTec.Applications.CEX.View
                 return;
 
             // If the tree has no selection yet, an incoming name is ignored.
-            if ((TreeViewItem)help._tvwMenu.SelectedItem == null)
+            if (help._tvwMenu.SelectedItem == null)
                 return;
 
             TreeViewItem current = (TreeViewItem)help._tvwMenu.SelectedItem;
@@ -111,12 +111,10 @@ namespace MimeTec.Applications.CEX.View
         }
         private void SetBindings()
         {
-            string propName = "SelectedItem";
-            Binding binding = new Binding(propName) { Mode = BindingMode.TwoWay };
+            Binding binding = new Binding("SelectedItem") { Mode = BindingMode.TwoWay };
             this.SetBinding(SelectedItemProperty, binding);
 
-            propName = "SelectedText";
-            binding = new Binding(propName) { Mode = BindingMode.TwoWay };
+            binding = new Binding("SelectedText") { Mode = BindingMode.TwoWay };
             this.SetBinding(SelectedTextProperty, binding);
         }
         #endregion
