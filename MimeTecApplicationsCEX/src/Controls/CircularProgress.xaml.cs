@@ -302,7 +302,7 @@ namespace MimeTec.Applications.CEX.Controls
             // the outer one.
             if (WedgeAngle >= 360.0)
             {
-                Path path = new Path
+                return new Path
                 {
                     Fill = Fill,
                     Stroke = Stroke,
@@ -327,9 +327,7 @@ namespace MimeTec.Applications.CEX.Controls
                             }
                     }
                 };
-                return path;
             }
-            Point CentrePoint = new Point(CentreX, CentreY);
             Point StartInnerPoint = CartesianCoordinate(RotationAngle, InnerRadius);
             Point EndInnerPoint = CartesianCoordinate(RotationAngle + WedgeAngle, InnerRadius);
             Point StartOuterPoint = CartesianCoordinate(RotationAngle, Radius);
@@ -382,7 +380,7 @@ namespace MimeTec.Applications.CEX.Controls
                 }
             };
 
-            Path resultPath = new Path
+            return new Path
             {
                 Fill = Fill,
                 Stroke = Stroke,
@@ -395,7 +393,6 @@ namespace MimeTec.Applications.CEX.Controls
                     }
                 }
             };
-            return resultPath;
         }
 
         private Point CartesianCoordinate(double Angle, double Radius)
