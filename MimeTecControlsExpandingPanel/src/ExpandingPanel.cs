@@ -162,17 +162,17 @@ namespace MimeTec.Controls.ExpandingPanel
 
             // Reverse of the expand animation, from ExpandedHeight down to MinHeight and from 90
             // to 0 degrees.
-            var _HeightAnim = new DoubleAnimation(ExpandedHeight, MinHeight, Duration, FillBehavior.HoldEnd);
-            var _AngleAnim = new DoubleAnimation(90, 0, Duration);
-            var _Story = new Storyboard();
+            var CloseHeightAnim = new DoubleAnimation(ExpandedHeight, MinHeight, Duration, FillBehavior.HoldEnd);
+            var CloseAngleAnim = new DoubleAnimation(90, 0, Duration);
+            var CloseStory = new Storyboard();
 
-            Storyboard.SetTarget(_AngleAnim, _ArrowShape);
-            Storyboard.SetTargetProperty(_AngleAnim, new PropertyPath("(UIElement.RenderTransform).(RotateTransform.Angle)"));
-            _Story.Children.Add(_AngleAnim);
-            Storyboard.SetTarget(_HeightAnim, this);
-            Storyboard.SetTargetProperty(_HeightAnim, new PropertyPath(HeightProperty));
-            _Story.Children.Add(_HeightAnim);
-            _Story.Begin(this);
+            Storyboard.SetTarget(CloseAngleAnim, _ArrowShape);
+            Storyboard.SetTargetProperty(CloseAngleAnim, new PropertyPath("(UIElement.RenderTransform).(RotateTransform.Angle)"));
+            CloseStory.Children.Add(CloseAngleAnim);
+            Storyboard.SetTarget(CloseHeightAnim, this);
+            Storyboard.SetTargetProperty(CloseHeightAnim, new PropertyPath(HeightProperty));
+            CloseStory.Children.Add(CloseHeightAnim);
+            CloseStory.Begin(this);
 
         }
 
